@@ -5,7 +5,10 @@ using System.Windows.Forms;
 namespace BeautoBalancer2Bulider
 {
     /// <summary>
-    /// Main window. Lists the parameters of param_table, one row each, in the table's order.
+    /// Main window. Lists the parameters of param_table, one row each, in the table's order, and
+    /// reads, edits and writes them in the device's memory map through HID. A device call made
+    /// while not connected, or one whose result is 0, is told in a message box and nothing else
+    /// happens.
     /// </summary>
     public class Form1 : Form
     {
@@ -39,11 +42,22 @@ namespace BeautoBalancer2Bulider
             new Param("param_double", 24, "double"),
         };
 
+        //デバイスのプロダクトID
+        private const UInt16 product_id = 0x0001;
+
+        private Boolean connected;
+
         private System.ComponentModel.IContainer components = null;
         private BufferedListView listView1;
         private ColumnHeader columnHeader1;
         private ColumnHeader columnHeader2;
         private ColumnHeader columnHeader3;
+        private Button button1;
+        private Button button2;
+        private Button button3;
+        private Button button4;
+        private Button button5;
+        private Label label1;
 
         public Form1()
         {
@@ -56,6 +70,150 @@ namespace BeautoBalancer2Bulider
             foreach (Param p in param_table)
             {
                 listView1.Items.Add(new ListViewItem(new string[] { p.name, p.type, "" }));
+            }
+        }
+
+        //////////////////////////
+        // 型ごとの読み書き
+        /////////////////////////
+        private static string ReadParam(Param p)
+        {
+            switch (p.type)
+            {
+                case "char": return HID.GetMem_SByte(p.adr).ToString();
+                case "unsigned char": return HID.GetMem_UByte(p.adr).ToString();
+                case "short": return HID.GetMem_SWord(p.adr).ToString();
+                case "unsigned short": return HID.GetMem_UWord(p.adr).ToString();
+                case "long long": return HID.GetMem_SLongLong(p.adr).ToString();
+                case "unsigned long long": return HID.GetMem_ULongLong(p.adr).ToString();
+                case "double": return HID.GetMem_Double(p.adr).ToString();
+                default: return "";
+            }
+        }
+
+        /// <summary>
+        /// text is the decimal text Form2 returns, already checked against the type's range.
+        /// </summary>
+        private static int WriteParam(Param p, string text)
+        {
+            switch (p.type)
+            {
+                case "char": return HID.SetMem_SByte(p.adr, Convert.ToSByte(text));
+                case "unsigned char": return HID.SetMem_UByte(p.adr, Convert.ToByte(text));
+                case "short": return HID.SetMem_SWord(p.adr, Convert.ToInt16(text));
+                case "unsigned short": return HID.SetMem_UWord(p.adr, Convert.ToUInt16(text));
+                case "long long": return HID.SetMem_SLongLong(p.adr, Convert.ToInt64(text));
+                case "unsigned long long": return HID.SetMem_ULongLong(p.adr, Convert.ToUInt64(text));
+                case "double": return HID.SetMem_Double(p.adr, Convert.ToDouble(text));
+                default: return 0;
+            }
+        }
+
+        private void ReadAll()
+        {
+            for (int i = 0; i < param_table.Length; i++)
+            {
+                listView1.Items[i].SubItems[2].Text = ReadParam(param_table[i]);
+            }
+        }
+
+        private Boolean IsConnected()
+        {
+            if (!connected)
+            {
+                MessageBox.Show("デバイスに接続されていません", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            return connected;
+        }
+
+        private Boolean Succeeded(int result)
+        {
+            if (result == 0)
+            {
+                MessageBox.Show("デバイスとの通信に失敗しました", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            return result != 0;
+        }
+
+        //接続
+        private void button1_Click(object sender, EventArgs e)
+        {
+            if (Succeeded(HID.CWRC_Connect(product_id)))
+            {
+                connected = true;
+                label1.Text = "接続中";
+            }
+        }
+
+        //切断
+        private void button2_Click(object sender, EventArgs e)
+        {
+            if (IsConnected())
+            {
+                HID.CWRC_Disconnect();
+                connected = false;
+                label1.Text = "未接続";
+            }
+        }
+
+        //読み込み
+        private void button3_Click(object sender, EventArgs e)
+        {
+            if (IsConnected())
+            {
+                ReadAll();
+            }
+        }
+
+        //フラッシュに保存
+        private void button4_Click(object sender, EventArgs e)
+        {
+            if (IsConnected())
+            {
+                Succeeded(HID.CWRC_FlashExecute());
+            }
+        }
+
+        //初期化して読み直す
+        private void button5_Click(object sender, EventArgs e)
+        {
+            if (IsConnected() && Succeeded(HID.CWRC_InitializeExecute()))
+            {
+                ReadAll();
+            }
+        }
+
+        /// <summary>
+        /// Opens Form2 on the row. Only a value that comes back changed is written, and the row
+        /// then shows what the device holds.
+        /// </summary>
+        private void listView1_DoubleClick(object sender, EventArgs e)
+        {
+            if (listView1.SelectedItems.Count == 0 || !IsConnected())
+            {
+                return;
+            }
+            ListViewItem item = listView1.SelectedItems[0];
+            Param p = param_table[item.Index];
+            string value = item.SubItems[2].Text;
+            using (Form2 form2 = new Form2())
+            {
+                form2.strParam = value + "|" + p.name + "|" + p.type;
+                form2.ShowDialog(this);
+                if (form2.strParam == value || !Succeeded(WriteParam(p, form2.strParam)))
+                {
+                    return;
+                }
+            }
+            item.SubItems[2].Text = ReadParam(p);
+        }
+
+        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (connected)
+            {
+                HID.CWRC_Disconnect();
+                connected = false;
             }
         }
 
@@ -74,6 +232,12 @@ namespace BeautoBalancer2Bulider
             this.columnHeader1 = new ColumnHeader();
             this.columnHeader2 = new ColumnHeader();
             this.columnHeader3 = new ColumnHeader();
+            this.button1 = new Button();
+            this.button2 = new Button();
+            this.button3 = new Button();
+            this.button4 = new Button();
+            this.button5 = new Button();
+            this.label1 = new Label();
             this.SuspendLayout();
             // 
             // listView1
@@ -86,10 +250,11 @@ namespace BeautoBalancer2Bulider
             this.listView1.Location = new Point(12, 41);
             this.listView1.MultiSelect = false;
             this.listView1.Name = "listView1";
-            this.listView1.Size = new Size(460, 200);
+            this.listView1.Size = new Size(536, 200);
             this.listView1.TabIndex = 0;
             this.listView1.UseCompatibleStateImageBehavior = false;
             this.listView1.View = View.Details;
+            this.listView1.DoubleClick += new EventHandler(this.listView1_DoubleClick);
             // 
             // columnHeader1
             // 
@@ -106,16 +271,83 @@ namespace BeautoBalancer2Bulider
             this.columnHeader3.Text = "値";
             this.columnHeader3.Width = 150;
             // 
+            // button1
+            // 
+            this.button1.Location = new Point(12, 12);
+            this.button1.Name = "button1";
+            this.button1.Size = new Size(75, 23);
+            this.button1.TabIndex = 1;
+            this.button1.Text = "接続";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new EventHandler(this.button1_Click);
+            // 
+            // button2
+            // 
+            this.button2.Location = new Point(93, 12);
+            this.button2.Name = "button2";
+            this.button2.Size = new Size(75, 23);
+            this.button2.TabIndex = 2;
+            this.button2.Text = "切断";
+            this.button2.UseVisualStyleBackColor = true;
+            this.button2.Click += new EventHandler(this.button2_Click);
+            // 
+            // button3
+            // 
+            this.button3.Location = new Point(174, 12);
+            this.button3.Name = "button3";
+            this.button3.Size = new Size(75, 23);
+            this.button3.TabIndex = 3;
+            this.button3.Text = "読み込み";
+            this.button3.UseVisualStyleBackColor = true;
+            this.button3.Click += new EventHandler(this.button3_Click);
+            // 
+            // button4
+            // 
+            this.button4.Location = new Point(255, 12);
+            this.button4.Name = "button4";
+            this.button4.Size = new Size(75, 23);
+            this.button4.TabIndex = 4;
+            this.button4.Text = "フラッシュ";
+            this.button4.UseVisualStyleBackColor = true;
+            this.button4.Click += new EventHandler(this.button4_Click);
+            // 
+            // button5
+            // 
+            this.button5.Location = new Point(336, 12);
+            this.button5.Name = "button5";
+            this.button5.Size = new Size(75, 23);
+            this.button5.TabIndex = 5;
+            this.button5.Text = "初期化";
+            this.button5.UseVisualStyleBackColor = true;
+            this.button5.Click += new EventHandler(this.button5_Click);
+            // 
+            // label1
+            // 
+            this.label1.AutoSize = true;
+            this.label1.Location = new Point(500, 17);
+            this.label1.Name = "label1";
+            this.label1.Size = new Size(41, 12);
+            this.label1.TabIndex = 7;
+            this.label1.Text = "未接続";
+            // 
             // Form1
             // 
             this.AutoScaleDimensions = new SizeF(6F, 12F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.ClientSize = new Size(484, 253);
+            this.ClientSize = new Size(560, 253);
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.button5);
+            this.Controls.Add(this.button4);
+            this.Controls.Add(this.button3);
+            this.Controls.Add(this.button2);
+            this.Controls.Add(this.button1);
             this.Controls.Add(this.listView1);
             this.Name = "Form1";
             this.Text = "パラメータ一覧";
+            this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
             this.Load += new EventHandler(this.Form1_Load);
             this.ResumeLayout(false);
+            this.PerformLayout();
         }
     }
 }//namespace

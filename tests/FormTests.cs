@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -11,8 +13,13 @@ namespace BeautoBalancer2Bulider.Tests
     {
         private List<string> messages;
         private Timer closer;
+        private Action<Form2> onForm2;
+        private Form1 form1;
+        private string folder, lastFolder;
 
-        // MessageBox is modal: this timer closes each one and keeps its text.
+        // Dialogs are modal: this timer closes each MessageBox, keeping its text, and hands the
+        // Form2 that Form1 opens to onForm2. Each test runs in a fresh current folder, where the
+        // stand-in keeps its flash.
         [SetUp]
         public void SetUp()
         {
@@ -28,15 +35,59 @@ namespace BeautoBalancer2Bulider.Tests
                         f.Close();
                         return;
                     }
+                    if (f is Form2 && f.Modal && onForm2 != null)
+                    {
+                        Action<Form2> act = onForm2;
+                        onForm2 = null;
+                        act((Form2)f);
+                        return;
+                    }
                 }
             };
             closer.Start();
+            lastFolder = Environment.CurrentDirectory;
+            folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            Environment.CurrentDirectory = folder;
+            form1 = new Form1();
+            form1.Show();
         }
 
         [TearDown]
         public void TearDown()
         {
+            form1.Close();
             closer.Dispose();
+            Environment.CurrentDirectory = lastFolder;
+            Directory.Delete(folder, true);
+        }
+
+        private void Click(string button)
+        {
+            Get<Button>(form1, button).PerformClick();
+        }
+
+        private string[] Values()
+        {
+            return Get<ListView>(form1, "listView1").Items.Cast<ListViewItem>().Select(item => item.SubItems[2].Text).ToArray();
+        }
+
+        // Double-clicks the row; Form2 gets value and OK, or is closed when value is null.
+        private void Edit(int row, string value)
+        {
+            ListView list = Get<ListView>(form1, "listView1");
+            list.Items[row].Selected = true;
+            onForm2 = f =>
+            {
+                if (value == null)
+                {
+                    f.Close();
+                    return;
+                }
+                Get<TextBox>(f, "textBox1").Text = value;
+                Get<Button>(f, "button1").PerformClick();
+            };
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
         }
 
         private static T Get<T>(Form form, string name) where T : Control
@@ -55,18 +106,99 @@ namespace BeautoBalancer2Bulider.Tests
         [Test]
         public void Form1ListsEveryParameter()
         {
-            using (Form1 f = new Form1())
+            ListView list = Get<ListView>(form1, "listView1");
+            Assert.AreEqual(Form1.param_table.Length, list.Items.Count);
+            for (int i = 0; i < Form1.param_table.Length; i++)
             {
-                f.Show();
-                ListView list = Get<ListView>(f, "listView1");
-                Assert.AreEqual(Form1.param_table.Length, list.Items.Count);
-                for (int i = 0; i < Form1.param_table.Length; i++)
+                Assert.AreEqual(Form1.param_table[i].name, list.Items[i].SubItems[0].Text);
+                Assert.AreEqual(Form1.param_table[i].type, list.Items[i].SubItems[1].Text);
+                Assert.AreEqual("", list.Items[i].SubItems[2].Text);
+            }
+        }
+
+        [Test]
+        public void Form1ConnectsAndReadsEachTypeFromTheFlash()
+        {
+            byte[] rom = new byte[65536];
+            Action<int, byte[]> put = (adr, bytes) => bytes.CopyTo(rom, adr);
+            foreach (Form1.Param p in Form1.param_table)
+            {
+                switch (p.type)
                 {
-                    Assert.AreEqual(Form1.param_table[i].name, list.Items[i].SubItems[0].Text);
-                    Assert.AreEqual(Form1.param_table[i].type, list.Items[i].SubItems[1].Text);
-                    Assert.AreEqual("", list.Items[i].SubItems[2].Text);
+                    case "char": put(p.adr, new byte[] { 0xff }); break;
+                    case "unsigned char": put(p.adr, new byte[] { 0xfe }); break;
+                    case "short": put(p.adr, BitConverter.GetBytes((short)-300)); break;
+                    case "unsigned short": put(p.adr, BitConverter.GetBytes((ushort)60000)); break;
+                    case "long long": put(p.adr, BitConverter.GetBytes(-5000000000L)); break;
+                    case "unsigned long long": put(p.adr, BitConverter.GetBytes(ulong.MaxValue)); break;
+                    case "double": put(p.adr, BitConverter.GetBytes(2.5)); break;
                 }
             }
+            File.WriteAllBytes("CBB022HIDSDK.rom", rom);
+            Click("button1");
+            Assert.AreEqual("接続中", Get<Label>(form1, "label1").Text);
+            Click("button3");
+            Assert.AreEqual(Form1.param_table.Select(p => Expected[p.type]).ToArray(), Values());
+            Assert.IsEmpty(messages);
+        }
+
+        private static readonly Dictionary<string, string> Expected = new Dictionary<string, string>
+        {
+            { "char", "-1" }, { "unsigned char", "254" }, { "short", "-300" }, { "unsigned short", "60000" },
+            { "long long", "-5000000000" }, { "unsigned long long", "18446744073709551615" }, { "double", (2.5).ToString() },
+        };
+
+        [Test]
+        public void Form1WritesTheValueEnteredInForm2()
+        {
+            Click("button1");
+            Click("button3");
+            for (int i = 0; i < Form1.param_table.Length; i++)
+            {
+                Edit(i, Expected[Form1.param_table[i].type]);
+            }
+            Edit(0, null);
+            Click("button3");
+            Assert.AreEqual(Form1.param_table.Select(p => Expected[p.type]).ToArray(), Values());
+            Assert.IsEmpty(messages);
+        }
+
+        [Test]
+        public void Form1FlashKeepsValuesAcrossReconnect()
+        {
+            Click("button1");
+            Click("button3");
+            Edit(0, "7");
+            Click("button4");
+            Edit(0, "9");
+            Edit(1, "9");
+            Click("button2");
+            Assert.AreEqual("未接続", Get<Label>(form1, "label1").Text);
+            Click("button1");
+            Click("button3");
+            Assert.AreEqual("7", Values()[0]);
+            Assert.AreEqual("0", Values()[1]);
+        }
+
+        [Test]
+        public void Form1InitializeClearsTheMap()
+        {
+            Click("button1");
+            Click("button3");
+            Edit(0, "7");
+            Click("button5");
+            Assert.AreEqual("0", Values()[0]);
+        }
+
+        [Test]
+        public void Form1TellsWhenNotConnected()
+        {
+            foreach (string button in new[] { "button2", "button3", "button4", "button5" })
+            {
+                Click(button);
+            }
+            Assert.AreEqual(Enumerable.Repeat("デバイスに接続されていません", 4).ToArray(), messages);
+            Assert.IsTrue(Values().All(v => v == ""));
         }
 
         [Test]
