@@ -45,6 +45,9 @@ namespace BeautoBalancer2Bulider
         //デバイスのプロダクトID
         private const UInt16 product_id = 0x0001;
 
+        //ログのバイト数（ReadLog は長さを受け取らないので、この大きさで確保する）
+        private const int log_size = 1024;
+
         private Boolean connected;
 
         private System.ComponentModel.IContainer components = null;
@@ -57,7 +60,9 @@ namespace BeautoBalancer2Bulider
         private Button button3;
         private Button button4;
         private Button button5;
+        private Button button6;
         private Label label1;
+        private BufferedPictureBox pictureBox1;
 
         public Form1()
         {
@@ -184,6 +189,37 @@ namespace BeautoBalancer2Bulider
         }
 
         /// <summary>
+        /// Reads the log as 512 signed 16-bit little-endian samples and draws them as one line,
+        /// left to right, the whole 16-bit range over the box's height with zero in the middle.
+        /// </summary>
+        private void button6_Click(object sender, EventArgs e)
+        {
+            byte[] mem = new byte[log_size];
+            if (!IsConnected() || !Succeeded(HID.ReadLog(mem)))
+            {
+                return;
+            }
+            int w = pictureBox1.ClientSize.Width, h = pictureBox1.ClientSize.Height;
+            Point[] points = new Point[log_size / 2];
+            for (int i = 0; i < points.Length; i++)
+            {
+                Int16 sample = (Int16)(mem[2 * i] | (mem[2 * i + 1] << 8));
+                points[i] = new Point(i * (w - 1) / (points.Length - 1), (Int16.MaxValue - sample) * (h - 1) / UInt16.MaxValue);
+            }
+            Bitmap bmp = new Bitmap(w, h);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.White);
+                g.DrawLines(Pens.Blue, points);
+            }
+            if (pictureBox1.Image != null)
+            {
+                pictureBox1.Image.Dispose();
+            }
+            pictureBox1.Image = bmp;
+        }
+
+        /// <summary>
         /// Opens Form2 on the row. Only a value that comes back changed is written, and the row
         /// then shows what the device holds.
         /// </summary>
@@ -237,7 +273,10 @@ namespace BeautoBalancer2Bulider
             this.button3 = new Button();
             this.button4 = new Button();
             this.button5 = new Button();
+            this.button6 = new Button();
             this.label1 = new Label();
+            this.pictureBox1 = new BufferedPictureBox();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.SuspendLayout();
             // 
             // listView1
@@ -321,6 +360,16 @@ namespace BeautoBalancer2Bulider
             this.button5.UseVisualStyleBackColor = true;
             this.button5.Click += new EventHandler(this.button5_Click);
             // 
+            // button6
+            // 
+            this.button6.Location = new Point(417, 12);
+            this.button6.Name = "button6";
+            this.button6.Size = new Size(75, 23);
+            this.button6.TabIndex = 6;
+            this.button6.Text = "ログ";
+            this.button6.UseVisualStyleBackColor = true;
+            this.button6.Click += new EventHandler(this.button6_Click);
+            // 
             // label1
             // 
             this.label1.AutoSize = true;
@@ -330,12 +379,23 @@ namespace BeautoBalancer2Bulider
             this.label1.TabIndex = 7;
             this.label1.Text = "未接続";
             // 
+            // pictureBox1
+            // 
+            this.pictureBox1.BorderStyle = BorderStyle.FixedSingle;
+            this.pictureBox1.Location = new Point(12, 247);
+            this.pictureBox1.Name = "pictureBox1";
+            this.pictureBox1.Size = new Size(536, 150);
+            this.pictureBox1.TabIndex = 8;
+            this.pictureBox1.TabStop = false;
+            // 
             // Form1
             // 
             this.AutoScaleDimensions = new SizeF(6F, 12F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.ClientSize = new Size(560, 253);
+            this.ClientSize = new Size(560, 409);
+            this.Controls.Add(this.pictureBox1);
             this.Controls.Add(this.label1);
+            this.Controls.Add(this.button6);
             this.Controls.Add(this.button5);
             this.Controls.Add(this.button4);
             this.Controls.Add(this.button3);
@@ -346,6 +406,7 @@ namespace BeautoBalancer2Bulider
             this.Text = "パラメータ一覧";
             this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
             this.Load += new EventHandler(this.Form1_Load);
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }

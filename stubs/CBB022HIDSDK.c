@@ -3,7 +3,9 @@
  * device is not here: this file holds its 65536-byte memory map in memory instead. Connecting
  * loads the map from the file CBB022HIDSDK.rom in the current folder (the device's flash), or
  * zeroes it; flash writes the map back to that file; initialize zeroes the map. Values are stored
- * little-endian. While not connected, every call but CWRC_Connect changes nothing and returns 0.
+ * little-endian. ReadLog hands on the device's log, 1024 bytes, from the file CBB022HIDSDK.log in
+ * the current folder (zero where the file is shorter or missing). While not connected, every call
+ * but CWRC_Connect changes nothing and returns 0.
  * Built with gcc into libCBB022HIDSDK.so, where Mono's DllImport("CBB022HIDSDK.dll") finds it.
  */
 #include <stdint.h>
@@ -11,19 +13,27 @@
 #include <string.h>
 
 #define ROM_FILE "CBB022HIDSDK.rom"
+#define LOG_FILE "CBB022HIDSDK.log"
+#define LOG_SIZE 1024
 
 static unsigned char mem[65536];
 static int connected;
 
-int CWRC_Connect(uint16_t pid)
+/* Fills buf with the start of the file, zero past its end or where it does not exist. */
+static void load(const char *name, unsigned char *buf, size_t size)
 {
-    FILE *f = fopen(ROM_FILE, "rb");
-    (void)pid;
-    memset(mem, 0, sizeof mem);
+    FILE *f = fopen(name, "rb");
+    memset(buf, 0, size);
     if (f) {
-        fread(mem, 1, sizeof mem, f);
+        fread(buf, 1, size, f);
         fclose(f);
     }
+}
+
+int CWRC_Connect(uint16_t pid)
+{
+    (void)pid;
+    load(ROM_FILE, mem, sizeof mem);
     connected = 1;
     return 1;
 }
@@ -92,4 +102,12 @@ int SetMem_Double(uint16_t adr, double data)
     uint64_t bits;
     memcpy(&bits, &data, sizeof bits);
     return set_bytes(adr, 8, bits);
+}
+
+int ReadLog(unsigned char *log)
+{
+    if (!connected)
+        return 0;
+    load(LOG_FILE, log, LOG_SIZE);
+    return 1;
 }

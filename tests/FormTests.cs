@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -191,13 +192,34 @@ namespace BeautoBalancer2Bulider.Tests
         }
 
         [Test]
+        public void Form1DrawsTheLog()
+        {
+            // 前半は最大値、後半は最小値
+            byte[] log = new byte[1024];
+            for (int i = 0; i < 512; i++)
+            {
+                BitConverter.GetBytes(i < 256 ? short.MaxValue : short.MinValue).CopyTo(log, 2 * i);
+            }
+            File.WriteAllBytes("CBB022HIDSDK.log", log);
+            Click("button1");
+            Click("button6");
+            Bitmap graph = (Bitmap)Get<PictureBox>(form1, "pictureBox1").Image;
+            int w = graph.Width, h = graph.Height, line = Color.Blue.ToArgb();
+            Assert.AreEqual(line, graph.GetPixel(w / 4, 0).ToArgb());
+            Assert.AreNotEqual(line, graph.GetPixel(w / 4, h - 1).ToArgb());
+            Assert.AreEqual(line, graph.GetPixel(3 * w / 4, h - 1).ToArgb());
+            Assert.AreNotEqual(line, graph.GetPixel(3 * w / 4, 0).ToArgb());
+            Assert.IsEmpty(messages);
+        }
+
+        [Test]
         public void Form1TellsWhenNotConnected()
         {
-            foreach (string button in new[] { "button2", "button3", "button4", "button5" })
+            foreach (string button in new[] { "button2", "button3", "button4", "button5", "button6" })
             {
                 Click(button);
             }
-            Assert.AreEqual(Enumerable.Repeat("デバイスに接続されていません", 4).ToArray(), messages);
+            Assert.AreEqual(Enumerable.Repeat("デバイスに接続されていません", 5).ToArray(), messages);
             Assert.IsTrue(Values().All(v => v == ""));
         }
 
