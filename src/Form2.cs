@@ -135,13 +135,14 @@ namespace BeautoBalancer2Bulider
                 if (num_type == 2)    //2進数
                 {
                     Int64 tmp = Convert.ToInt64(data, 2);
-                    data = tmp.ToString();
+                    data = ToDecimalText(tmp);
                 }
                 else if (num_type == 16)    //16進数
                 {
                     // Sixteen hex digits with the top bit set read as negative: "ffffffffffffff80"
-                    // becomes "-128", which passes "char".
-                    data = Convert.ToInt64(data, 16).ToString();
+                    // becomes "-128", which passes "char". For "unsigned long long" they read
+                    // unsigned.
+                    data = ToDecimalText(Convert.ToInt64(data, 16));
                 }
             }
             catch
@@ -274,7 +275,7 @@ namespace BeautoBalancer2Bulider
                         if (num2 == 10)
                         {
                             Int64 tmp = Convert.ToInt64(text, 2);
-                            text = tmp.ToString();
+                            text = ToDecimalText(tmp);
                         }
                         else
                             text = Convert.ToString(Convert.ToInt64(text, 2), 16);
@@ -284,14 +285,14 @@ namespace BeautoBalancer2Bulider
                         // Values pass through Int64, so 10 gives "1010" and "a", while -1 gives 64
                         // ones in binary and "ffffffffffffffff" in hex.
                         if (num2 == 2)
-                            text = Convert.ToString(Convert.ToInt64(text), 2);
+                            text = Convert.ToString(FromDecimalText(text), 2);
                         else
-                            text = Convert.ToString(Convert.ToInt64(text), 16);
+                            text = Convert.ToString(FromDecimalText(text), 16);
                     }
                     else//16進数
                     {
                         if (num2 == 10)
-                            text = Convert.ToInt64(text, 16).ToString();
+                            text = ToDecimalText(Convert.ToInt64(text, 16));
                         else
                             text = Convert.ToString(Convert.ToInt64(text, 16), 2);
                     }
@@ -306,6 +307,27 @@ namespace BeautoBalancer2Bulider
             return text;
         }
 
+        /// <summary>
+        /// Decimal text of a value that went through Int64. An "unsigned long long" keeps its 64
+        /// bits there, so its text is read unsigned: 64 ones give "18446744073709551615", not "-1".
+        /// </summary>
+        private string ToDecimalText(Int64 value)
+        {
+            if (strParam_type == "unsigned long long")
+                return unchecked((UInt64)value).ToString();
+            return value.ToString();
+        }
+
+        /// <summary>
+        /// Decimal text into Int64; an "unsigned long long" is read unsigned and keeps its bits.
+        /// </summary>
+        private Int64 FromDecimalText(string text)
+        {
+            if (strParam_type == "unsigned long long")
+                return unchecked((Int64)Convert.ToUInt64(text));
+            return Convert.ToInt64(text);
+        }
+
         private void radioButton1_CheckedChanged(object sender, EventArgs e)
         {
             string data = "";
@@ -315,7 +337,6 @@ namespace BeautoBalancer2Bulider
                 // button converts.
                 if (this.radioButton1.Checked)
                 {
-                    label2.Text = "0b";
                     data = data2or10or16(textBox1.Text, num_type, 2);
                     if (data == "ERROR")
                     {
@@ -328,6 +349,7 @@ namespace BeautoBalancer2Bulider
                     textBox1.Text = strParam;
                     this.textBox1.SelectAll();
                     // Updated last, after the conversion has read from the old base.
+                    label2.Text = "0b";
                     num_type = 2;
                 }
             }
@@ -340,7 +362,6 @@ namespace BeautoBalancer2Bulider
             {
                 if (this.radioButton2.Checked)
                 {
-                    label2.Text = "0d";
                     data = data2or10or16(textBox1.Text, num_type, 10);
                     if (data == "ERROR")
                     {
@@ -350,6 +371,7 @@ namespace BeautoBalancer2Bulider
                     strParam = data;
                     textBox1.Text = strParam;
                     this.textBox1.SelectAll();
+                    label2.Text = "0d";
                     num_type = 10;
                 }
             }
@@ -362,7 +384,6 @@ namespace BeautoBalancer2Bulider
             {
                 if (this.radioButton3.Checked)
                 {
-                    label2.Text = "0x";
                     data = data2or10or16(textBox1.Text, num_type, 16);
                     if(data=="ERROR")
                     {
@@ -372,6 +393,7 @@ namespace BeautoBalancer2Bulider
                     strParam = data;
                     textBox1.Text = strParam;
                     this.textBox1.SelectAll();
+                    label2.Text = "0x";
                     num_type = 16;
                 }
             }

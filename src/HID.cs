@@ -48,7 +48,7 @@ namespace BeautoBalancer2Bulider
         [DllImport("CBB022HIDSDK.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern UInt64 GetMem_ULongLong(UInt16 adr);
         [DllImport("CBB022HIDSDK.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Int64 GetMem_SLong(UInt16 adr);
+        public static extern Int32 GetMem_SLong(UInt16 adr);
         [DllImport("CBB022HIDSDK.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern UInt32 GetMem_ULong(UInt16 adr);
         [DllImport("CBB022HIDSDK.dll", CallingConvention = CallingConvention.Cdecl)]

@@ -253,6 +253,14 @@ namespace BeautoBalancer2Bulider.Tests
             Assert.IsTrue(f.IsDisposed);
             Assert.AreEqual("127", f.strParam);
 
+            // 最上位ビットが立った16進数も unsigned long long の範囲内
+            f = ShowForm2("0|name|unsigned long long");
+            Get<RadioButton>(f, "radioButton3").Checked = true;
+            Get<TextBox>(f, "textBox1").Text = "ffffffffffffffff";
+            Get<Button>(f, "button1").PerformClick();
+            Assert.IsTrue(f.IsDisposed);
+            Assert.AreEqual("18446744073709551615", f.strParam);
+
             f = ShowForm2("0|name|char");
             TextBox text = Get<TextBox>(f, "textBox1");
             text.Text = "-128";
