@@ -134,8 +134,7 @@ namespace BeautoBalancer2Bulider
             {
                 if (num_type == 2)    //2進数
                 {
-                    Int64 tmp = Convert.ToInt64(data, 2);
-                    data = ToDecimalText(tmp);
+                    data = ToDecimalText(Convert.ToInt64(data, 2));
                 }
                 else if (num_type == 16)    //16進数
                 {
@@ -159,7 +158,7 @@ namespace BeautoBalancer2Bulider
                 // range, such as "1.5" or "128".
                 try
                 {
-                    sbyte tmp = Convert.ToSByte(data);
+                    Convert.ToSByte(data);
                 }
                 catch
                 {
@@ -172,7 +171,7 @@ namespace BeautoBalancer2Bulider
             {
                 try
                 {
-                    byte tmp = Convert.ToByte(data);
+                    Convert.ToByte(data);
                 }
                 catch
                 {
@@ -185,7 +184,7 @@ namespace BeautoBalancer2Bulider
             {
                 try
                 {
-                    short tmp = Convert.ToInt16(data);
+                    Convert.ToInt16(data);
                 }
                 catch
                 {
@@ -198,7 +197,7 @@ namespace BeautoBalancer2Bulider
             {
                 try
                 {
-                    ushort tmp = Convert.ToUInt16(data);
+                    Convert.ToUInt16(data);
                 }
                 catch
                 {
@@ -212,7 +211,7 @@ namespace BeautoBalancer2Bulider
                 try
                 {
                     // Parsed with the current culture's number format.
-                    double tmp = Convert.ToDouble(data);
+                    Convert.ToDouble(data);
                 }
                 catch
                 {
@@ -225,7 +224,7 @@ namespace BeautoBalancer2Bulider
             {
                 try
                 {
-                    long tmp = Convert.ToInt64(data);
+                    Convert.ToInt64(data);
                 }
                 catch
                 {
@@ -238,7 +237,7 @@ namespace BeautoBalancer2Bulider
             {
                 try
                 {
-                    ulong tmp = Convert.ToUInt64(data);
+                    Convert.ToUInt64(data);
                 }
                 catch
                 {
@@ -274,8 +273,7 @@ namespace BeautoBalancer2Bulider
                     {
                         if (num2 == 10)
                         {
-                            Int64 tmp = Convert.ToInt64(text, 2);
-                            text = ToDecimalText(tmp);
+                            text = ToDecimalText(Convert.ToInt64(text, 2));
                         }
                         else
                             text = Convert.ToString(Convert.ToInt64(text, 2), 16);
