@@ -259,37 +259,37 @@ namespace BeautoBalancer2Bulider
         //////////////////////////
         // ラジオボタン切り替え
         /////////////////////////
-        public string data2or10or16(string text, int num1, int num2)   //num1からnum2に変換。2なら2進数・・・
+        public string data2or10or16(string text, int from_type, int to_type)   //from_typeからto_typeに変換。2なら2進数・・・
         {
             //変換できない場合はerrorを出して、変換していない値を表示
             try
             {
                 // Empty text is returned unchanged. On failure a message is shown and "ERROR" is
-                // returned, which the radio handlers test for. Any num1 other than 2 or 10 is read
-                // as hexadecimal.
+                // returned, which the radio handlers test for. Any from_type other than 2 or 10 is
+                // read as hexadecimal.
                 if (text != "")
                 {
-                    if (num1 == 2)
+                    if (from_type == 2)
                     {
-                        if (num2 == 10)
+                        if (to_type == 10)
                         {
                             text = ToDecimalText(Convert.ToInt64(text, 2));
                         }
                         else
                             text = Convert.ToString(Convert.ToInt64(text, 2), 16);
                     }
-                    else if (num1 == 10)
+                    else if (from_type == 10)
                     {
                         // Values pass through Int64, so 10 gives "1010" and "a", while -1 gives 64
                         // ones in binary and "ffffffffffffffff" in hex.
-                        if (num2 == 2)
+                        if (to_type == 2)
                             text = Convert.ToString(FromDecimalText(text), 2);
                         else
                             text = Convert.ToString(FromDecimalText(text), 16);
                     }
                     else//16進数
                     {
-                        if (num2 == 10)
+                        if (to_type == 10)
                             text = ToDecimalText(Convert.ToInt64(text, 16));
                         else
                             text = Convert.ToString(Convert.ToInt64(text, 16), 2);
